@@ -64,4 +64,107 @@ namespace Pr22.Prins
         public gxVARIANT Doc;
     }
 
+    internal struct PR_PARM_PRAPI_GETDEVICELIST
+    {
+        public IntPtr Devices;
+        public int DevicesCount;
+        public IntPtr Calibrated;
+    }
+
+    internal struct GX_PARM_GLOBALREALLOC
+    {
+        public IntPtr Buffer;
+        public int Size;
+    }
+
+    internal struct PR_PARM_PRAPI_USEDEVICE
+    {
+        public SysString Device;
+        public int Mode;
+    }
+
+    internal struct PR_PARM_PRAPI_LOADDOCUMENTFROMMEM
+    {
+        public IntPtr Buffer;
+        public int BufLen;
+        public gxVARIANT Doc;
+    }
+
+    internal struct PR_PARM_PRAPI_GETDEVICEINFO
+    {
+        public gxVARIANT DevInfo;
+    }
+
+    internal struct PR_PARM_PRAPI_SETEVENTFUNCTION
+    {
+        public IntPtr Func;
+        public IntPtr Param;
+    }
+
+    internal struct PR_PARM_PRAPI_SCAN_WAIT
+    {
+        public int ReqId;
+    }
+
+    internal struct PR_PARM_PRAPI_SET_STATUS_LED
+    {
+        public int LedMask;
+        public int Color;
+    }
+
+    internal struct PR_PARM_PRAPI_BLINK_STATUS
+    {
+        public int Coding;
+        public int Mask;
+        public int Type;
+        public int Iteration;
+        public int DataLength;
+        public IntPtr Data;
+    }
+
+    internal struct PR_PARM_PRAPI_SAVEDOCUMENTTOMEM
+    {
+        public IntPtr Buffer;
+        public IntPtr Buflen;
+        public int FileType;
+        public gxVARIANT Doc;
+    }
+
+    internal struct PR_PARM_PRAPI_MERGEDOCUMENTS
+    {
+        public gxVARIANT Doc1;
+        public gxVARIANT NDoc;
+        public int Relation;
+    }
+
+    internal struct GX_PARM_GETCHILD
+    {
+        public gxVARIANT Parent;
+        public int Flags;
+        public int Id;
+        public int Index;
+        public gxVARIANT Target;
+    }
+
+    internal struct GX_PARM_GETITEMBYPATH
+    {
+        public gxVARIANT Parent;
+        public SysString Path;
+        public gxVARIANT Target;
+    }
+
+    internal struct GX_PARM_NCHILDREN
+    {
+        public gxVARIANT Variant;
+        public int N;
+    }
+
+    internal struct GX_PARM_GETVALUE
+    {
+        public gxVARIANT Variant;
+        public int Type;
+        public int Value;
+        public IntPtr Data;
+    }
+
 }

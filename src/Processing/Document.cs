@@ -175,7 +175,7 @@ namespace Pr22.Processing
             {                
                 // If the document has no field list, the General exception gives an empty result
                 // instead of failing.
-                b = this.Variant.GetChild(-805306367);
+                b = this.Variant.member(-805306367);
             }
             catch (Exceptions.General)
             {
@@ -298,7 +298,7 @@ namespace Pr22.Processing
             {
                 // If the document holds no status node, it is reported as NoChecksum rather than
                 // throwing.
-                return (Status)Variant.GetChild(-805306364).ToInt();
+                return (Status)Variant.member(-805306364).ToInt();
             }
             catch (Exceptions.General)
             {
@@ -393,7 +393,7 @@ namespace Pr22.Processing
 			int[] b;
             try
             {                
-                b = this.Variant.GetChild(-805306356).ToIntArray();
+                b = this.Variant.member(-805306356).ToIntArray();
             }
             catch (Exceptions.General)
             {
