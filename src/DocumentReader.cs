@@ -79,7 +79,15 @@ namespace Pr22
             parm.DevicesCount = 0;
             parm.Calibrated = IntPtr.Zero;
             gxModule mod = new gxModule("prapi", "default");
-            parm = (PR_PARM_PRAPI_GETDEVICELIST)mod.Call(Calls.GETDEVICELIST, parm);
+            try
+            {
+                parm = (PR_PARM_PRAPI_GETDEVICELIST)mod.Call(Calls.GETDEVICELIST, parm);
+            }
+            catch
+            {
+                mod.Close();
+                throw;
+            }
             for (int i = 0; i < parm.DevicesCount; i++)
             {
                 IntPtr ptr = Marshal.ReadIntPtr(parm.Devices, i * IntPtr.Size);
@@ -262,7 +270,7 @@ namespace Pr22
             {
                 if (_Readers == null)
                 {
-                    _Readers = new List<ECardReader>();
+                    List<ECardReader> readers = new List<ECardReader>();
                     PR_PARM_PRAPI_GETDEVICEINFO parm = new PR_PARM_PRAPI_GETDEVICEINFO();
                     parm.DevInfo._variant = IntPtr.Zero;
                     parm = (PR_PARM_PRAPI_GETDEVICEINFO)ApiHandle.Call(Calls.GETDEVICEINFO_V, parm);
@@ -273,16 +281,17 @@ namespace Pr22
                             {
                                         case HWType.RFIDReader: {
                                             String name = v.GetChild(i).GetChild(Tags.ECARDREADER_NAME, 0).ToString();
-                                            _Readers.Add(new ECardReader(ApiHandle, name, (HWType)v.GetChild(i).ToInt()));
+                                            readers.Add(new ECardReader(ApiHandle, name, (HWType)v.GetChild(i).ToInt()));
                                         } ;break;
                                         case HWType.ContactReader: {
                                             String name = v.GetChild(i).GetChild(Tags.ECARDREADER_NAME, 0).ToString();
-                                            _Readers.Add(new ECardReader(ApiHandle, name, (HWType)v.GetChild(i).ToInt()));
+                                            readers.Add(new ECardReader(ApiHandle, name, (HWType)v.GetChild(i).ToInt()));
                                         } break;
                                         case HWType.MagneticReader: {
-                                            _Readers.Add(new ECardReader(ApiHandle, "MS Reader", HWType.MagneticReader));
+                                            readers.Add(new ECardReader(ApiHandle, "MS Reader", HWType.MagneticReader));
                                         } break;   
                             }
+                    _Readers = readers;
                 }
                 foreach (ECardReader e in _Readers) 
                     e.prapi = this;
@@ -541,63 +550,63 @@ namespace Pr22
                     if (evImageScanned != null)
                     {
                         ImageEventArgs e = new ImageEventArgs(param1, (Imaging.Light)param2);
-                        evImageScanned(this, e);
+                        evImageScanned?.Invoke(this, e);
                     }
                     break;
                 case Event.PageScanned:
                     if (evPageScanned != null)
                     {
                         ImageEventArgs e = new ImageEventArgs(param1, (Exceptions.ErrorCodes)param2);
-                        evPageScanned(this, e);
+                        evPageScanned?.Invoke(this, e);
                     }
                     break;
                 case Event.MotionDetection:
                     if (evDocumentStateChanged != null)
                     {
                         MotionEventArgs e = new MotionEventArgs((Util.PresenceState)param1);
-                        evDocumentStateChanged(this, e);
+                        evDocumentStateChanged?.Invoke(this, e);
                     }
                     break;
                 case Event.ScanStarted:
                     if (evScanStarted != null)
                     {
                         PageEventArgs e = new PageEventArgs(param1);
-                        evScanStarted(this, e);
+                        evScanStarted?.Invoke(this, e);
                     }
                     break;
                 case Event.DocFrameFound:
                     if (evDocFrameFound != null)
                     {
                         PageEventArgs e = new PageEventArgs(param1);
-                        evDocFrameFound(this, e);
+                        evDocFrameFound?.Invoke(this, e);
                     }
                     break;
                 case Event.PreviewCaptured:
                     if (evPreviewCaptured != null)
                     {
                         PreviewEventArgs e = new PreviewEventArgs();
-                        evPreviewCaptured(this, e);
+                        evPreviewCaptured?.Invoke(this, e);
                     }
                     break;
                 case Event.Button:
                     if (evKeyPressed != null)
                     {
                         ButtonEventArgs e = new ButtonEventArgs(param1, param2);
-                        evKeyPressed(this, e);
+                        evKeyPressed?.Invoke(this, e);
                     }
                         break;
                 case Event.Power:
                     if (evPowerChanged != null)
                     {
                         PowerEventArgs e = new PowerEventArgs(param1, param2);
-                        evPowerChanged(this, e);
+                        evPowerChanged?.Invoke(this, e);
                     }
                         break;
                 case Event.Connection:
                     if (evConnection!=null)
                     {
                         ConnectionEventArgs e = new ConnectionEventArgs(param1);
-                        evConnection(this, e);
+                        evConnection?.Invoke(this, e);
                     }
                     break;
                 case Event.AuthBegin:
@@ -605,7 +614,7 @@ namespace Pr22
                     {
                         AuthEventArgs e = new AuthEventArgs(
                          CardforRfThread, (AuthProcess)param1);
-                        evAuthBegin(this, e);
+                        evAuthBegin?.Invoke(this, e);
                     }
                     break;
                 case Event.AuthWaitForInput:
@@ -613,7 +622,7 @@ namespace Pr22
                     {
                         AuthEventArgs e = new AuthEventArgs(
                          CardforRfThread, (AuthProcess)param1);
-                        evAuthWaitForInput(this, e);
+                        evAuthWaitForInput?.Invoke(this, e);
                     }
                     break;
                 case Event.AuthDone:
@@ -621,7 +630,7 @@ namespace Pr22
                     {
                         AuthEventArgs e = new AuthEventArgs(
                          CardforRfThread, (AuthProcess)param1, (Exceptions.ErrorCodes)param2);
-                        evAuthDone(this, e);
+                        evAuthDone?.Invoke(this, e);
                     }
                     break;
                 case Event.ReadBegin:
@@ -629,7 +638,7 @@ namespace Pr22
                     {
                         FileEventArgs e = new FileEventArgs(
                            CardforRfThread, new ECardHandling.File(param1), Exceptions.ErrorCodes.ENOERR);
-                        evReadBegin(this, e);
+                        evReadBegin?.Invoke(this, e);
                     }
                     break;
                 case Event.ReadDone:
@@ -637,7 +646,7 @@ namespace Pr22
                     {
                         FileEventArgs e = new FileEventArgs(
                            CardforRfThread, new ECardHandling.File(param1), (Exceptions.ErrorCodes)param2);
-                        evReadDone(this, e);
+                        evReadDone?.Invoke(this, e);
                     }
                     break;
                 case Event.FileChecked:
@@ -645,14 +654,14 @@ namespace Pr22
                     {
                         FileEventArgs e = new FileEventArgs(
                            CardforRfThread, new ECardHandling.File(param1), (Exceptions.ErrorCodes)param2);
-                        evFileChecked(this, e);
+                        evFileChecked?.Invoke(this, e);
                     }
                     break;
                 case Event.DeviceUpdate:
                     if (evDeviceUpdate != null)
                     {
                         UpdateEventArgs e = new UpdateEventArgs(param1);
-                        evDeviceUpdate(this, e);
+                        evDeviceUpdate?.Invoke(this, e);
                     }
                     break;
             }

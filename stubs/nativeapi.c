@@ -413,8 +413,8 @@ static int call(module *m, int code, void *parm)
         return 0;
     }
     case MERGEDOCUMENTS: {
-        struct { node *Doc1, *NDoc; int Relation; } *p = parm;
-        p->NDoc = merge(p->Doc1, p->NDoc);
+        struct { node *Doc1, *Doc2; int Relation; node *NDoc; } *p = parm;
+        p->NDoc = merge(p->Doc1, p->Doc2);
         return 0;
     }
     }

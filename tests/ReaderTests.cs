@@ -64,6 +64,7 @@ namespace Pr22.Tests
         {
             using (DocumentReader reader = new DocumentReader())
             {
+                Assert.Throws<NoSuchDevice>(() => reader.Readers);
                 Assert.Equal(new[] { "RFIDReader RFID reader B" }, Describe(reader.UseDevice(1).Readers));
                 reader.Close();
                 Host.TakeLog();

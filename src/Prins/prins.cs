@@ -133,8 +133,9 @@ namespace Pr22.Prins
     internal struct PR_PARM_PRAPI_MERGEDOCUMENTS
     {
         public gxVARIANT Doc1;
-        public gxVARIANT NDoc;
+        public gxVARIANT Doc2;
         public int Relation;
+        public gxVARIANT NDoc;
     }
 
     internal struct GX_PARM_GETCHILD

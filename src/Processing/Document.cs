@@ -67,7 +67,6 @@ namespace Pr22.Processing
 			lock(this)
 			if (!Disposed)
 			{
-				// The finalizer is empty, so an undisposed Document never releases its variant.
 				Variant.Leave();
 				Disposed=true;
 				GC.SuppressFinalize(this);
@@ -80,6 +79,7 @@ namespace Pr22.Processing
 		/// </summary>
 		~Document()
 		{
+			Dispose();
 		}
 
 		public Util.Variant ToVariant()
@@ -372,7 +372,7 @@ namespace Pr22.Processing
 			if (other == null || other.Variant == null) return one;
 
 			parm.Doc1     = one.Variant._variant;
-			parm.NDoc     = other.Variant._variant;
+			parm.Doc2     = other.Variant._variant;
 			parm.Relation = 0;
 
 			parm = (PR_PARM_PRAPI_MERGEDOCUMENTS)one.ApiHandle.Call(0x200800c8, parm);
