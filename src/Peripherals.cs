@@ -108,7 +108,7 @@ namespace Pr22
 					// Each array entry gives one LED colour, and its position becomes the LED bit
 					// mask, e.g. the third entry gets 1<<2 = 4. If the device reports no LED list,
 					// the General exception yields an empty list instead.
-					int[] t = this.Info.ToVariant().GetChild(-803209206).ToIntArray();
+					int[] t = this.Info.ToVariant().GetChild(Tags.HWC_STATUSLED).ToIntArray();
 					
 					for(int i = 0; i < t.Length; i++)
 					{
@@ -171,7 +171,7 @@ namespace Pr22
 				// fresh handle.
 				parm.DevInfo._variant = IntPtr.Zero;
 
-				parm = (PR_PARM_PRAPI_GETDEVICEINFO)handle.Call(0x2008c003, parm);
+				parm = (PR_PARM_PRAPI_GETDEVICEINFO)handle.Call(Calls.GETDEVICEINFO_V, parm);
 				Util.Variant vInfo = new Util.Variant(parm.DevInfo);
 				// Item 0 of the returned tree holds the device name; the remaining data is kept
 				// through the path lookup below.

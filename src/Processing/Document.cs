@@ -347,7 +347,7 @@ namespace Pr22.Processing
                 // also runs when the call or the copy throws.
                 freeParm.Buffer = System.Runtime.InteropServices.Marshal.ReadIntPtr(parm.Buffer);
                 freeParm.Size = 0;
-                GX_CALL.CallDirect(0x10020000, freeParm);
+                GX_CALL.CallDirect(Calls.GLOBALREALLOC, freeParm);
 
                 // Libère la mémoire réservée
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(parm.Buflen);
