@@ -43,14 +43,14 @@ namespace Pr22.Util
         */
         public Variant GetChild(int index)
         {
-            return Child(2, 0, index);
+            return Child((int)VariantPos.vpFlags.ByIndex, 0, index);
         }
 
         /*! The order-th sub-node with the tag
         */
         public Variant GetChild(int tag, int order)
         {
-            return Child(4, tag, order);
+            return Child((int)VariantPos.vpFlags.ByOrderAndId, tag, order);
         }
 
         /*! The first sub-node with the tag

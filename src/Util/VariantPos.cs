@@ -44,7 +44,7 @@ namespace Pr22.Util
         /// Values are bit flags: the combined members are ORs of the single ones, e.g. ByIndexAndId
         /// = ByIndex | ById = 3.
         /// </summary>
-        enum vpFlags
+        internal enum vpFlags
 		{
 			ByIndex = 2,
 			ById = 1,
