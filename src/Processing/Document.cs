@@ -240,9 +240,7 @@ namespace Pr22.Processing
 
 			// The part gets its own Document wrapper, and the caller is responsible for disposing
 			// it.
-			Util.Variant p = this.Variant.GetItemByPath(diagpos);
-			Document doc = new Document(this.ApiHandle, p);
-			return doc;
+			return new Document(this.ApiHandle, this.Variant.GetItemByPath(diagpos));
 		}
 
 		/// <summary>
@@ -253,8 +251,7 @@ namespace Pr22.Processing
 		/// <returns>Le champs de données.</returns>
 		public Field GetField( FieldSource group, FieldId id )
 		{			            
-            FieldReference q = new FieldReference(group, id);
-            return this.GetField(q);            
+            return this.GetField(new FieldReference(group, id));
         }
 
 		/// <summary>
@@ -283,9 +280,7 @@ namespace Pr22.Processing
             // counted the same way as in GetFields.
             string  diagpos = "C,D=" + -805306367 + "/L,D=" + -805306366 + ",V=" + fieldCode.Code + ",X=" + fieldCode.Index;
 
-			Util.Variant f  = this.Variant.GetItemByPath(diagpos);
-			Field field     = new Field(this.ApiHandle, f, fieldCode, this.Variant);
-			return field;
+			return new Field(this.ApiHandle, this.Variant.GetItemByPath(diagpos), fieldCode, this.Variant);
 		}
 
 		/// <summary>
