@@ -83,10 +83,9 @@ namespace Pr22
             {
                 parm = (PR_PARM_PRAPI_GETDEVICELIST)mod.Call(Calls.GETDEVICELIST, parm);
             }
-            catch
+            finally
             {
                 mod.Close();
-                throw;
             }
             for (int i = 0; i < parm.DevicesCount; i++)
             {
@@ -101,7 +100,6 @@ namespace Pr22
             p.Buffer = parm.Devices;
             p.Size = 0;
             GX_CALL.CallDirect(Calls.GLOBALREALLOC, p);
-            mod.Close();
             return result;
         }
 
